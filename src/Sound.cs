@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.Audio;
+
+[System.Serializable]
+public class Sound
+{
+    public string name;
+
+    public AudioClip clip;
+
+    /// <summary>
+    /// Both variance values are fractions from 0 to 1.
+    /// </summary>
+    [Range(0f, 1f)]
+    public float volume = 0.75f;
+    [Range(0f, 1f)]
+    public float volumeVariance = 0.1f;
+
+    [Range(0.1f, 3f)]
+    public float pitch = 1f;
+    [Range(0f, 1f)]
+    public float pitchVariance = 0.1f;
+
+    public bool loop = false;
+
+    public AudioMixerGroup mixerGroup;
+
+    /// <summary>
+    /// Hidden from the Inspector, so it is never set from there.
+    /// </summary>
+    [HideInInspector]
+    public AudioSource source;
+
+}
