@@ -378,7 +378,7 @@ public class GM : MonoBehaviour
             PlayerPrefs.SetInt(SceneManager.GetActiveScene().name, levelStars);
         }
 
-        if (nextLevel != string.Empty && PlayerPrefs.GetInt("LevelReached", 1) < nextLevelIndex)
+        if (nextLevel != string.Empty && PlayerPrefs.GetInt("levelReached", 1) < nextLevelIndex)
         {
             PlayerPrefs.SetInt("levelReached", nextLevelIndex);
             PlayerPrefs.SetString("CurLevel", nextLevel);
