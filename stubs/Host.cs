@@ -153,7 +153,8 @@ namespace UnityEngine
             o.destroyed = true;
         }
 
-        public static void Frame()
+        // One frame; a button click (input) is handled after the Start callbacks, as in Update.
+        public static void Frame(Action input = null)
         {
             time += Time.deltaTime;
             foreach (MonoBehaviour b in Behaviours())
@@ -162,6 +163,7 @@ namespace UnityEngine
                 b.started = true;
                 Call(b, "Start");
             }
+            input?.Invoke();
             Physics();
             Pointer();
             foreach (MonoBehaviour b in Behaviours().Where(b => b.started)) Call(b, "Update");
@@ -261,9 +263,12 @@ namespace UnityEngine
         // Clicks the active button of that name, when it is interactable, then runs one frame.
         public static bool Press(string name)
         {
-            Button button = All<Button>().FirstOrDefault(b => b.gameObject.name == name && b.interactable);
-            button?.onClick.Invoke();
-            Frame();
+            Button button = null;
+            Frame(() =>
+            {
+                button = All<Button>().FirstOrDefault(b => b.gameObject.name == name && b.interactable);
+                button?.onClick.Invoke();
+            });
             return button != null;
         }
 
