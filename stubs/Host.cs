@@ -269,7 +269,7 @@ namespace UnityEngine
                 button = All<Button>().FirstOrDefault(b => b.gameObject.name == name && b.interactable);
                 button?.onClick.Invoke();
             });
-            return button != null;
+            return button is not null;
         }
 
         // The active scene, then a line for each active object: its path, position and what its components show.
