@@ -137,20 +137,14 @@ namespace UnityEngine
             (o as Component)?.Copied();
         }
 
-        static void Kill(Object o)
+        // A GameObject goes with its children and components.
+        static void Kill(GameObject go)
         {
-            if (o is GameObject go)
-            {
-                foreach (Transform child in go.transform.children.ToArray()) Kill(child.gameObject);
-                foreach (Component c in go.components) c.destroyed = true;
-                go.transform.SetParent(null);
-                objects.Remove(go);
-            }
-            else if (o is Component c)
-            {
-                c.gameObject.components.Remove(c);
-            }
-            o.destroyed = true;
+            foreach (Transform child in go.transform.children.ToArray()) Kill(child.gameObject);
+            foreach (Component c in go.components) c.destroyed = true;
+            go.transform.SetParent(null);
+            objects.Remove(go);
+            go.destroyed = true;
         }
 
         // One frame; a button click (input) is handled after the Start callbacks, as in Update.
@@ -179,7 +173,7 @@ namespace UnityEngine
             foreach (var d in destroys.Where(d => d.due <= time).ToArray())
             {
                 destroys.Remove(d);
-                if (d.obj) Kill(d.obj);
+                if (d.obj) Kill((GameObject)d.obj);
             }
             if (pending != null) Load(pending.Value);
             Input.EndFrame();

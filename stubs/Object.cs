@@ -120,11 +120,7 @@ namespace UnityEngine
             foreach (Transform child in children) child.Move(delta);
         }
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value);
-        }
+        public Transform parent => parentTransform;
 
         public void SetParent(Transform p)
         {
