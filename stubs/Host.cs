@@ -40,15 +40,12 @@ namespace UnityEngine
         // Takes an object and its children out of the scene, to be copied in by Instantiate.
         public static GameObject Prefab(GameObject go)
         {
-            go.inScene = false;
             objects.Remove(go);
             foreach (Transform child in go.transform.children) Prefab(child.gameObject);
             return go;
         }
 
         internal static List<T> All<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
-
-        static MonoBehaviour[] Behaviours() => All<MonoBehaviour>().ToArray();
 
         static void Call(MonoBehaviour b, string name, object arg = null)
         {
@@ -66,7 +63,7 @@ namespace UnityEngine
         internal static void WakeAll()
         {
             if (loading) return;
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in All<MonoBehaviour>())
             {
                 if (b.awoken) continue;
                 b.awoken = true;
@@ -93,11 +90,7 @@ namespace UnityEngine
                 copy.transform.position = position.Value;
                 copy.transform.rotation = rotation;
             }
-            foreach (GameObject go in map.Values.OfType<GameObject>())
-            {
-                go.inScene = true;
-                objects.Add(go);
-            }
+            objects.AddRange(map.Values.OfType<GameObject>());
             WakeAll();
             return (T)map[original];
         }
@@ -151,7 +144,7 @@ namespace UnityEngine
         public static void Frame(Action input = null)
         {
             time += Time.deltaTime;
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in All<MonoBehaviour>())
             {
                 if (b.started) continue;
                 b.started = true;
@@ -160,7 +153,7 @@ namespace UnityEngine
             input?.Invoke();
             Physics();
             Pointer();
-            foreach (MonoBehaviour b in Behaviours().Where(b => b.started)) Call(b, "Update");
+            foreach (MonoBehaviour b in All<MonoBehaviour>().Where(b => b.started)) Call(b, "Update");
             foreach (Invoke i in invokes.ToArray())
             {
                 if (!i.owner) invokes.Remove(i);

@@ -32,7 +32,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform;
         internal List<Component> components = new List<Component>();
-        internal bool inScene = true;
         bool active = true;
 
         public GameObject(string name)
