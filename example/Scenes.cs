@@ -101,17 +101,17 @@ public static class Scenes
     }
 
     // A weapon on a solid body, with a part to rotate holding its fire point, and a health bar.
-    static Weapons Weapon(string name, float x, float y, Transform effect, Transform bullet)
+    static Weapons Weapon(string name, Transform effect, Transform bullet)
     {
-        GameObject go = Make(name, null, x, y, "Weapon");
+        GameObject go = Make(name, null, 0f, 0f, "Weapon");
         Weapons weapon = Body<Weapons>(go, 0.8f);
         go.AddComponent<TurretPrice>();
         go.AddComponent<Rigidbody2D>();
         go.AddComponent<Animator>();
-        weapon.partToRotate = Make("Head", go.transform, x, y).transform;
-        weapon.firePoint = Make("Fire Point", weapon.partToRotate, x + 0.4f, y).transform;
+        weapon.partToRotate = Make("Head", go.transform).transform;
+        weapon.firePoint = Make("Fire Point", weapon.partToRotate, 0.4f).transform;
         weapon.healthBar = (RectTransform)UI<Image>("Health Bar", go.transform).transform;
-        weapon.healthBar.position = new Vector3(x - 0.5f, y + 0.7f, 0f);
+        weapon.healthBar.position = new Vector3(-0.5f, 0.7f, 0f);
         weapon.effect = effect;
         weapon.bulletPrefab = bullet;
         return weapon;
@@ -137,14 +137,14 @@ public static class Scenes
         brushScript.iceTileParticles = particles;
         Host.Prefab(brush);
 
-        Weapons laser = Weapon("Laser Turret", 0f, 0f, effect, bullet);
+        Weapons laser = Weapon("Laser Turret", effect, bullet);
         laser.useLaser = true;
         laser.lineRenderer = laser.gameObject.AddComponent<LineRenderer>();
         laser.GetComponent<TurretPrice>().price = 8;
-        Weapons mobile = Weapon("Mobile Unit", 0f, 0f, effect, bullet);
+        Weapons mobile = Weapon("Mobile Unit", effect, bullet);
         mobile.mobile = true;
         mobile.GetComponent<TurretPrice>().price = 6;
-        Transform[] buyables = { Weapon("Bullet Turret", 0f, 0f, effect, bullet).transform, laser.transform, mobile.transform };
+        Transform[] buyables = { Weapon("Bullet Turret", effect, bullet).transform, laser.transform, mobile.transform };
         foreach (Transform buyable in buyables) Host.Prefab(buyable.gameObject);
 
         for (int x = -2; x <= 2; x++)
@@ -213,7 +213,7 @@ public static class Scenes
             gm.newWeaponPanel = UI<Image>("New Weapon Panel").gameObject;
             Button("Unlocked", gm.newWeaponPanel.transform, gm.WeaponUnlockedContinue);
 
-            Weapons player = Weapon("Player Turret", 0f, 0f, effect, bullet);
+            Weapons player = Weapon("Player Turret", effect, bullet);
             player.controllerTurret = true;
             TurretControllerScript controller = player.gameObject.AddComponent<TurretControllerScript>();
             controller.cam = cam;

@@ -204,7 +204,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if (!Overlap(a, b)) continue;
+                    if (!Covers(a, b.transform.position, b.Size)) continue;
                     now.Add((a, b));
                     bool was = contacts.Contains((a, b));
                     if (a.isTrigger || b.isTrigger)
@@ -228,10 +228,11 @@ namespace UnityEngine
             contacts = now;
         }
 
-        static bool Overlap(Collider2D a, Collider2D b)
+        // Whether a collider's box, grown by a size (zero for a point), covers the point.
+        static bool Covers(Collider2D c, Vector3 point, Vector2 size)
         {
-            Vector3 d = a.transform.position - b.transform.position;
-            return MathF.Abs(d.x) < (a.Size.x + b.Size.x) / 2f && MathF.Abs(d.y) < (a.Size.y + b.Size.y) / 2f;
+            Vector3 d = c.transform.position - point;
+            return MathF.Abs(d.x) < (c.Size.x + size.x) / 2f && MathF.Abs(d.y) < (c.Size.y + size.y) / 2f;
         }
 
         // Every collider under the pointer gets OnMouseOver, and OnMouseExit once the pointer leaves it.
@@ -240,8 +241,7 @@ namespace UnityEngine
             Camera cam = Camera.main;
             if (cam == null) return;
             Vector3 p = cam.ScreenToWorldPoint(Input.mousePosition);
-            List<Collider2D> now = All<Collider2D>().Where(c => MathF.Abs(p.x - c.transform.position.x) < c.Size.x / 2f
-                && MathF.Abs(p.y - c.transform.position.y) < c.Size.y / 2f).ToList();
+            List<Collider2D> now = All<Collider2D>().Where(c => Covers(c, p, Vector2.zero)).ToList();
             foreach (Collider2D c in now) Send(c, "OnMouseOver");
             foreach (Collider2D c in hovered.Except(now).Where(c => c)) Send(c, "OnMouseExit");
             hovered = now;
