@@ -228,7 +228,7 @@ public class GM : MonoBehaviour
                             Debug.Log("Enemies");
                             levelStars++;
                         }
-                        if (GameObject.FindGameObjectsWithTag("Artifact").Length >= noToDefend)
+                        if (protectLvl && GameObject.FindGameObjectsWithTag("Artifact").Length >= noToDefend)
                         {
                             Debug.Log("Protected");
                             levelStars++;

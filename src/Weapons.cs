@@ -95,9 +95,8 @@ public class Weapons : MonoBehaviour
             if (mobile && walkTarget != null)
             {
                 Vector2 dir = walkTarget.position - transform.position;
-                // Speed grows with distance and frame time. For example, a 2-unit gap, a 0.02 s
-                // frame and walkspeed 10 give 0.4 units/s, slowing as the unit closes in.
-                GetComponent<Rigidbody2D>().velocity = dir * Time.deltaTime * walkspeed;
+                // Normalizing keeps the speed at walkspeed units/s at any distance and frame rate.
+                GetComponent<Rigidbody2D>().velocity = dir.normalized * walkspeed;
                 transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg + 180));
             }
             //Check if there is a target in range
@@ -157,9 +156,12 @@ public class Weapons : MonoBehaviour
             {
                 anim.SetBool("moving", true);
             }
-            //Set moving rotation
-            transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(GetComponent<Rigidbody2D>().velocity.y,
-                GetComponent<Rigidbody2D>().velocity.x) * Mathf.Rad2Deg));
+            //Set moving rotation; with no input the unit keeps its heading
+            if (GetComponent<Rigidbody2D>().velocity != Vector2.zero)
+            {
+                transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(GetComponent<Rigidbody2D>().velocity.y,
+                    GetComponent<Rigidbody2D>().velocity.x) * Mathf.Rad2Deg));
+            }
             //Check if there is a target in range
             if (target == null)
             {

@@ -247,9 +247,12 @@ public class JobTests : Play
         Gm.spawnPoints = Gm.spawnPoints.Take(1).ToArray();
         Wait(1.5f);
         Buy("Mobile Unit", 1, 1);
-        Wait(1f);
+        Wait(0.1f);
         Transform unit = Find("Mobile Unit(Clone)").transform;
-        Assert.InRange(unit.position.x, 0f, 0.9f);
+        Vector3 start = unit.position;
+        Wait(0.1f);
+        // At walkspeed 10 units/s, whatever the frame time.
+        Assert.Equal(1f, start.x - unit.position.x, 3);
         Assert.Contains("moving=True", Shown("Mobile Unit(Clone)"));
         foreach (GameObject enemy in Enemies()) Object.Destroy(enemy);
         Wait(0.1f);

@@ -43,6 +43,9 @@ public class RuleTests : Play
         StartLevel("Scene 3");
         Object.Destroy(Find("Artifact 1"));
         Assert.Equal(0, EndNow());
+        StartLevel("Scene 3");
+        Gm.protectLvl = false;
+        Assert.Equal(0, EndNow());
 
         // A boss level that times out: no stars, no Next.
         StartLevel("Scene 4");
