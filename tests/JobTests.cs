@@ -251,7 +251,7 @@ public class JobTests : Play
         Transform unit = Find("Mobile Unit(Clone)").transform;
         Vector3 start = unit.position;
         Wait(0.1f);
-        // At walkspeed 10 units/s, whatever the frame time.
+        // At its walkspeed, 10 units/s.
         Assert.Equal(1f, start.x - unit.position.x, 3);
         Assert.Contains("moving=True", Shown("Mobile Unit(Clone)"));
         foreach (GameObject enemy in Enemies()) Object.Destroy(enemy);
