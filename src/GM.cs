@@ -59,7 +59,7 @@ public class GM : MonoBehaviour
     public int nextLevelIndex;
     public GameObject nextLevelButton;
     AudioManager audman;
-    bool endef;
+    bool timeStarEarned;
 
     private void Awake()
     {
@@ -173,7 +173,7 @@ public class GM : MonoBehaviour
                 // down.
                 if (maxNoOfEnemies == spawnedEnemies && enemycount == 0 && timer >= levelTimeForStar)
                 {
-                    endef = true;
+                    timeStarEarned = true;
                 }
 
                 // Update keeps running at timeScale 0, so this guard keeps stars from being added
@@ -183,7 +183,7 @@ public class GM : MonoBehaviour
                     // count / 2 is integer division, so with 7 tiles trigcount must be at most 2.
                     if (levelTime <= 0f || (maxNoOfEnemies == spawnedEnemies && enemycount == 0 && trigcount < count / 2))
                     {
-                        if (timeLvl && endef)
+                        if (timeLvl && timeStarEarned)
                         {
                             Debug.Log("Time");
                             levelStars++;
@@ -267,7 +267,7 @@ public class GM : MonoBehaviour
 
     void SetScore(int _curScore, int _maxScore)
     {
-        float bar = (float)_curScore / (float)_maxScore;
+        float bar = (float)_curScore / _maxScore;
         iBar.localScale = new Vector3(bar, iBar.localScale.y, iBar.localScale.z);
     }
 
