@@ -55,7 +55,7 @@ public class Weapons : MonoBehaviour
         {
             InvokeRepeating("UpdateTarget2", 0f, 0.5f);
         }
-        Transform spawnEffect = (Transform)Instantiate(effect, transform.position, transform.rotation);
+        Transform spawnEffect = Instantiate(effect, transform.position, transform.rotation);
         Destroy(spawnEffect.gameObject, 2f);
         if (useLaser)
         {
@@ -112,10 +112,10 @@ public class Weapons : MonoBehaviour
                 return;
             }
             //Look at target with specified parts
-            Vector2 dir1 = target.position - transform.position;
+            Vector2 targetDir = target.position - transform.position;
             // The angle toward the target is measured from +x and turned by 180 degrees. The
             // controller unit's body rotation uses the velocity angle without this offset.
-            partToRotate.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(dir1.y, dir1.x) * Mathf.Rad2Deg + 180));
+            partToRotate.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(targetDir.y, targetDir.x) * Mathf.Rad2Deg + 180));
             //Shoot at nearest target
             if (!useLaser)
             {
