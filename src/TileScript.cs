@@ -102,7 +102,7 @@ public class TileScript : MonoBehaviour
     {
         // The selected prefab's TurretPrice is charged after it is placed. With 12 money and price
         // 5, 7 remains.
-        Transform turret = Instantiate(GameObject.FindGameObjectWithTag("Buyables").GetComponent<BuyablesScript>().buyableSelected, transform.position, transform.rotation);
+        Instantiate(GameObject.FindGameObjectWithTag("Buyables").GetComponent<BuyablesScript>().buyableSelected, transform.position, transform.rotation);
         GameObject.FindGameObjectWithTag("GM").GetComponent<GM>().money -= GameObject.FindGameObjectWithTag("Buyables").GetComponent<BuyablesScript>().buyableSelected.GetComponent<TurretPrice>().price;
     }
 
