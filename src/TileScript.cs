@@ -32,7 +32,7 @@ public class TileScript : MonoBehaviour
         // look.
         if (collision.gameObject.tag == "Enemy" && !occupied)
         {
-            gameObject.transform.gameObject.GetComponent<SpriteRenderer>().sprite = triggerSprite;
+            gameObject.GetComponent<SpriteRenderer>().sprite = triggerSprite;
         }
 
         if (collision.gameObject.tag == "Weapon")
@@ -44,7 +44,7 @@ public class TileScript : MonoBehaviour
                 occupiedWeapon = collision.gameObject.transform;
                 occupied = true;
             }
-            gameObject.transform.gameObject.GetComponent<SpriteRenderer>().sprite = defaultSprite;
+            gameObject.GetComponent<SpriteRenderer>().sprite = defaultSprite;
         }
     }
 
@@ -52,7 +52,7 @@ public class TileScript : MonoBehaviour
     {
         if (collision.gameObject.tag == "Weapon")
         {
-            gameObject.transform.gameObject.GetComponent<SpriteRenderer>().sprite = defaultSprite;
+            gameObject.GetComponent<SpriteRenderer>().sprite = defaultSprite;
         }
     }
 
@@ -64,7 +64,7 @@ public class TileScript : MonoBehaviour
     {
         if (collision.gameObject.tag == "Weapon")
         {
-            gameObject.transform.gameObject.GetComponent<SpriteRenderer>().sprite = defaultSprite;
+            gameObject.GetComponent<SpriteRenderer>().sprite = defaultSprite;
         }
     }
 
@@ -74,7 +74,7 @@ public class TileScript : MonoBehaviour
         // default sprite back.
         if (Input.GetMouseButtonDown(0))
         {
-            if (gameObject.transform.gameObject.GetComponent<SpriteRenderer>().sprite == triggerSprite)
+            if (gameObject.GetComponent<SpriteRenderer>().sprite == triggerSprite)
             {
                 CreateIceTile();
             }
@@ -84,7 +84,7 @@ public class TileScript : MonoBehaviour
         // buyable is selected, and OnMouseExit clears the tint.
         if (GameObject.FindGameObjectWithTag("Buyables").GetComponent<BuyablesScript>().buyableSelected != null)
         {
-            gameObject.transform.gameObject.GetComponent<SpriteRenderer>().color = Color.gray;
+            gameObject.GetComponent<SpriteRenderer>().color = Color.gray;
 
             if (Input.GetMouseButtonDown(0) && GameObject.FindGameObjectWithTag("GM").GetComponent<GM>().money >= GameObject.FindGameObjectWithTag("Buyables").GetComponent<BuyablesScript>().buyableSelected.GetComponent<TurretPrice>().price && !occupied)
             {
@@ -95,7 +95,7 @@ public class TileScript : MonoBehaviour
 
     void OnMouseExit()
     {
-        gameObject.transform.gameObject.GetComponent<SpriteRenderer>().color = Color.white;
+        gameObject.GetComponent<SpriteRenderer>().color = Color.white;
     }
 
     void PurchaseTurret()
@@ -108,7 +108,7 @@ public class TileScript : MonoBehaviour
 
     void CreateIceTile()
     {
-        gameObject.transform.gameObject.GetComponent<SpriteRenderer>().sprite = defaultSprite;
+        gameObject.GetComponent<SpriteRenderer>().sprite = defaultSprite;
         Transform particles = Instantiate(iceTileParticles, transform.position, transform.rotation);
         // The particles are destroyed after one second.
         Destroy(particles.gameObject, 1f);
