@@ -155,10 +155,7 @@ public class Weapons : MonoBehaviour
             else
             {
                 anim.SetBool("moving", true);
-            }
-            //Set moving rotation; with no input the unit keeps its heading
-            if (GetComponent<Rigidbody2D>().velocity != Vector2.zero)
-            {
+                //Set moving rotation; with no input the unit keeps its heading
                 transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(GetComponent<Rigidbody2D>().velocity.y,
                     GetComponent<Rigidbody2D>().velocity.x) * Mathf.Rad2Deg));
             }
